@@ -1,0 +1,9 @@
+namespace FenlaVik.Lambda.Semantics
+{
+	/// <summary>
+	/// Common base for anything a sequence may hold.
+	/// </summary>
+	public abstract class EqElement : EqExpression
+	{
+	}
+}
