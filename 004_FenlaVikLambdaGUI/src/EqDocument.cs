@@ -60,7 +60,7 @@ namespace FenlaVik.Lambda.GUI
 				// The error tree is parsed from a fixed string and fully styled as an error, so it
 				// can replace the root whenever parsing fails.
 				var strError = "\"error\"";
-				arrStyles.InsertAt(0, strError.Length, FenlaVik.Lambda.Semantics.Style.Error);
+				arrStyles.InsertAt(0, strError.Length, FenlaVik.Lambda.Semantics.Style.ErrorBit);
 				m_eqError = Parser.Parse(strError);
 				m_eqError.ApplyStyle(arrStyles);
 
@@ -501,11 +501,13 @@ namespace FenlaVik.Lambda.GUI
 			//parse the text into the root node
 			m_eqRoot = Parser.Parse(m_strText);
 
-			//first, "remove" any bits left over from the old parse tree
+			//first, "remove" any bits left over from the old parse tree; a character the user
+			//styled (CustomBit) keeps only its bold/italic
 			m_arrStyles.ApplyStyle(
-				Style.TypeMask,
+				~(Style.BoldBit | Style.ItalicBit | Style.CustomBit),
 				0,
-				Style.NamedConst);
+				0);
+			m_arrStyles.ApplyStyle(Style.AllBits, 0, Style.CustomBit);
 
 			// If parsing gives no tree at all, every character is marked as an error and the
 			// shared error tree built in the constructor is used as the root.
@@ -519,16 +521,10 @@ namespace FenlaVik.Lambda.GUI
 				   of the same length instead */
 
 				for (int z = 0; z < m_arrStyles.Count; z++) {
-					this.m_arrStyles[z] = Style.Error;
+					this.m_arrStyles[z] = Style.ErrorBit;
 					}
 				m_eqRoot = m_eqError;
 				}
-
-			//second, remove the bits set by the semantics
-			m_arrStyles.ApplyStyle(
-				Style.NamedConst | Style.Required | Style.Warning,
-				0,
-				Style.User);
 			}
 
 		/// <summary>

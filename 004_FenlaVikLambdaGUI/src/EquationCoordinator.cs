@@ -8,15 +8,6 @@ using FenlaVik.Lambda.Semantics;
 
 namespace FenlaVik.Lambda.GUI
 {
-	// -------- events
-
-	/// <summary>
-	/// $summary$
-	/// 
-	/// $classification$
-	/// </summary>
-	public delegate void EqEventHandler();
-
 	/// <summary>
 	/// $summary$
 	/// 
@@ -197,7 +188,7 @@ namespace FenlaVik.Lambda.GUI
 				ResetDocument();
 				// ResetDocument leaves an empty document, so the whole text is inserted at
 				// position 0 with the default style as one undoable step.
-				m_doc.InsertText(strText, 0, strText.Length, Style.Default);
+				m_doc.InsertText(strText, 0, strText.Length, Style.None);
 				OnEqChanged();
 				} catch (Exception e) {
 					ErrorUtil.HandleUnexpected(e);}

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using FenlaVik.Lambda.Semantics;
 using FenlaVik.Lambda.Renderer;
-using FenlaVik.Lambda.Parser;
 
 namespace FenlaVik.Lambda.GUI
 {
@@ -211,7 +210,7 @@ namespace FenlaVik.Lambda.GUI
           
           // Only the Bold, Italic and Extra bits survive, so any other bit from the document
           // styles never reaches CurrentStyle.
-          m_styleCur &= Style.Bold | Style.Italic | Style.Extra;
+          m_styleCur &= Style.BoldBit | Style.ItalicBit | Style.CustomBit;
         }
         
         // SelChanged fires on every UI update, including the ones forced after loading, restyling
@@ -351,7 +350,7 @@ namespace FenlaVik.Lambda.GUI
       
       Style style = m_doc.Styles[nPos - 1];
       
-      style &= Style.Bold | Style.Italic | Style.Extra;
+      style &= Style.BoldBit | Style.ItalicBit | Style.CustomBit;
       
       return style;
     }
@@ -371,17 +370,17 @@ namespace FenlaVik.Lambda.GUI
           m_styleCur &= ~style;
         // Extra marks the pending style as set explicitly, so it differs from plain style even
         // when both bold and italic are cleared.
-        m_styleCur |= Style.Extra;
+        m_styleCur |= Style.CustomBit;
       }
       else
       {
         // Set Extra because only one character may have been missing it
         
-        style |= Style.Extra;
+        style |= Style.CustomBit;
 
         // Removing a style still writes Extra into the selection, so each character keeps the
         // Extra bit while its bold or italic bit is cleared.
-        m_doc.Styles.ApplyStyle(m_scEq.SelectionStart, m_scEq.SelectionEnd - m_scEq.SelectionStart, style, fApply ? style : Style.Extra, (Style) 0x00);
+        m_doc.Styles.ApplyStyle(m_scEq.SelectionStart, m_scEq.SelectionEnd - m_scEq.SelectionStart, style, fApply ? style : Style.CustomBit, (Style) 0x00);
         
         m_fEqChanged = true;
         
@@ -521,10 +520,10 @@ namespace FenlaVik.Lambda.GUI
         {
           EqTextStyle textstyle = EqTextStyle.None;
           
-          if((m_styleCur & Style.Bold) == Style.Bold)
+          if((m_styleCur & Style.BoldBit) == Style.BoldBit)
             textstyle |= EqTextStyle.Bold;
           
-          if((m_styleCur & Style.Italic) == Style.Italic)
+          if((m_styleCur & Style.ItalicBit) == Style.ItalicBit)
             textstyle |= EqTextStyle.Italic;
 
           return textstyle;
@@ -628,7 +627,7 @@ namespace FenlaVik.Lambda.GUI
     {
       try
       {
-        ApplyTextStyle(Style.Bold, fBold);
+        ApplyTextStyle(Style.BoldBit, fBold);
       }
       catch(Exception exp)
       {
@@ -640,7 +639,7 @@ namespace FenlaVik.Lambda.GUI
     {
       try
       {
-        ApplyTextStyle(Style.Italic, fItalic);
+        ApplyTextStyle(Style.ItalicBit, fItalic);
       }
       catch(Exception exp)
       {

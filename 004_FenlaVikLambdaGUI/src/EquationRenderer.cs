@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using FenlaVik.Lambda.Renderer;
-using FenlaVik.Lambda.Parser;
 using FenlaVik.Lambda.Semantics;
 using System.Xml;
 

@@ -2,10 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using FenlaVik;
-using FenlaVik.Lambda.Language;
-using FenlaVik.Lambda.Language.Solver;
-using FenlaVik.Lambda.Language.Parser;
-using FenlaVik.Lambda.Rendering;
 
 namespace FenlaVik.Lambda.GUI
 {
