@@ -367,7 +367,9 @@ namespace FenlaVik.Lambda.GUI
 					m_eventsSink = null;
 					// The sink interface is cleared before the COM object is released, so a change
 					// event cannot be sent to a released sink.
-					Marshal.ReleaseComObject(m_objComEventSink);
+					// A sink handed in from managed code is no COM object and has nothing to release.
+					if (Marshal.IsComObject(m_objComEventSink))
+						Marshal.ReleaseComObject(m_objComEventSink);
 					m_objComEventSink = null;
 					}
 				} catch (Exception e) {
