@@ -77,6 +77,7 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern uint gc(std.locale.facet** p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern void gd(std.f* p0);
@@ -371,6 +372,20 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int _DllMainCRTStartup(void* p0, uint p1, void* p2);
 
+    /// <summary>
+    /// Parser.InitParser and TerminateParser call these: they set up and free the keyword tables
+    /// that the native parser keeps between parses.
+    /// </summary>
+    [DllImport("Lambda")]
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    public static extern int __crt_dll_initialize();
+
+    [DllImport("Lambda")]
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    public static extern int __crt_dll_terminate();
+
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void Sleep(uint p0);
@@ -383,10 +398,12 @@ internal partial class Module
     [SuppressUnmanagedCodeSecurity]
     public static extern uint GetCurrentThreadId();
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern std.f* ih(std.f* p0, sbyte* p1);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern void DestroyParser(void* p0);
@@ -395,67 +412,83 @@ internal partial class Module
     /// The returned sequence pointer is what fd and fe take as input for conversion into managed
     /// objects.
     /// </summary>
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern LambdaEq.EqSequence* GetRootNode(void* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern void* ParseEquation(std.f* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SpecialName]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern std.f* gf(std.f* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern LambdaEq.EqElement* ii(LambdaEq.EqSequence* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern LambdaEq.EqElement* ij(LambdaEq.EqSequence* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int ik(LambdaEq.EqSequence* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int il(LambdaEq.EqNode* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int im(LambdaEq.EqNode* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern sbyte* io(std.f* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern std.f* ip(LambdaEq.EqLiteral* p0, std.f* p1);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int iq(LambdaEq.EqSimpleSymbol* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern LambdaEq.EqParam* ir(LambdaEq.EqCompoundSymbol* p0, int p1);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int it(LambdaEq.EqCompoundSymbol* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int iu(LambdaEq.EqCompoundSymbol* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int iv(LambdaEq.EqCompoundSymbol* p0);
 
+    [DllImport("Lambda")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static unsafe extern int iw(LambdaEq.EqNode* p0);
@@ -595,6 +628,19 @@ internal partial class Module
     }
 
     /// <summary>
+    /// The literal's text is copied into a std::string on the stack by ip, read through io and
+    /// destroyed by gd; the positions come from im and il, as in fh.
+    /// </summary>
+    public static unsafe EqLiteral fg(LambdaEq.EqLiteral* peq)
+    {
+        std.f text;
+        ip(peq, &text);
+        EqLiteral literal = new EqLiteral(new String(io(&text)), im((LambdaEq.EqNode*)peq), il((LambdaEq.EqNode*)peq));
+        gd(&text);
+        return literal;
+    }
+
+    /// <summary>
     /// This builds the same EqSymbol as case 2 of ff, taking the symbol type from iq and the
     /// positions from im and il.
     /// </summary>
@@ -629,11 +675,12 @@ internal partial class Module
                 break;
 
             // This reuses the same row-per-parameter layout as 0x7d1 and only changes the table
-            // type afterwards. Setting Type before calling fk would have nothing to apply to.
+            // type to Lines afterwards. Setting Type before calling fk would have nothing to apply
+            // to.
             case 0x7d7:
                 {
                     EqTable table = fk(peq);
-                    table.Type = EqTableType.StackedRows;
+                    table.Type = EqTableType.Lines;
                     return table;
                 }
 

@@ -107,5 +107,6 @@ namespace FenlaVik.Lambda.Semantics
 		/// stored or mapped numbers.
 		/// </summary>
 		Number,				//	Dead number verbatim
+		Array,				//	Native codes 0x7d4 to 0x7d6 (Module.fi)
 	}
 }
