@@ -198,7 +198,11 @@ namespace
 				else if (IsLetter(c))
 				{
 					t.kind = Word;
+					size_t name = 0;
+					while (b + name < n && (IsDigit(m_text[b + name]) || (IsLetter(m_text[b + name]) && m_text[b + name] != ','))) ++name;
 					while (b + len < n && IsLetter(m_text[b + len])) ++len;
+					// letters and digits make one word where they spell a keyword (Prime2, Integral2i)
+					if (name > len && s_keywords && s_keywords->count(m_text.substr(b, name))) len = name;
 				}
 				else if (IsDigit(c))
 				{
