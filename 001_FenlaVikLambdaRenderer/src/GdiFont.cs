@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using Win32;
 
 namespace FenlaVik.Lambda.Renderer

@@ -5,6 +5,15 @@ using System.Xml;
 
 namespace FenlaVik.Lambda.Renderer
 {
+	/// <summary>Which of a symbol's font metrics place it (see MSymbol.CalcLayout): none (the
+	/// ink is centred on the axis), the vertical ones, or the full cell</summary>
+	internal enum FontMetrics
+	{
+		None,
+		Vertical,
+		Full
+	}
+
 	#region class SymbInfo
 	/// <summary>Contains information about a symbol from glyphmap.config</summary>
 	internal class SymbInfo

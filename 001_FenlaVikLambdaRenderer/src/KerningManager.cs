@@ -2,6 +2,15 @@ using System.Collections;
 
 namespace FenlaVik.Lambda.Renderer
 {
+	/// <summary>How an element's side kerns against its neighbour: ordinary elements, text
+	/// characters, and symbols that use full font metrics</summary>
+	internal enum KernType
+	{
+		Normal,
+		Text,
+		TextSymbol
+	}
+
 	#region KerningManager class
 	internal class KerningManager
 	{

@@ -20,21 +20,21 @@ namespace FenlaVik.Lambda.Renderer
 			get { return (MStretchySymbol)m_arrComponents[Idx.HeadFence];}
 			// Every component setter clears m_fLayoutOk so the next layout pass recomputes this
 			// node.
-			set { m_arrComponents[Idx.HeadFence] = (MExpression)value;
+			set { m_arrComponents[Idx.HeadFence] = (MNode)value;
 				m_fLayoutOk = false;}
 		}
 
 		public MStretchySymbol TailFence
 		{
 			get { return (MStretchySymbol)m_arrComponents[Idx.TailFence];}
-			set { m_arrComponents[Idx.TailFence] = (MExpression)value;
+			set { m_arrComponents[Idx.TailFence] = (MNode)value;
 				m_fLayoutOk = false;}
 		}
 
 		public MStretchySymbol OverlayFence
 		{
 			get { return (MStretchySymbol)m_arrComponents[Idx.OverlayFence];}
-			set { m_arrComponents[Idx.OverlayFence] = (MExpression)value;
+			set { m_arrComponents[Idx.OverlayFence] = (MNode)value;
 				m_fLayoutOk = false;}
 		}
 

@@ -2,6 +2,14 @@ using System;
 
 namespace FenlaVik.Lambda.Renderer
 {
+	/// <summary>Numerator over a bar, numerator / denominator in a row, or set diagonally</summary>
+	public enum MFractionStyle
+	{
+		Vertical,
+		Solidus,
+		Diagonal
+	}
+
 	/// <summary>
 	/// Class representing fraction expressions. Components are ordered by the enumerated constants:
 	///     Idx.Numerator

@@ -2,6 +2,15 @@ using System;
 
 namespace FenlaVik.Lambda.Renderer
 {
+	/// <summary>The kinds of space (see MSpace)</summary>
+	public enum MSpaceType
+	{
+		Normal,
+		Thin,
+		Thick,
+		Letter
+	}
+
     /// <summary>
     /// A fixed-width blank of the Thin, Normal or Thick size. The Letter type is zero width with
     /// full text height, and only holds the line height.

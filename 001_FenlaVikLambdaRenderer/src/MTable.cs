@@ -3,6 +3,26 @@ using GdiPlus = System.Drawing.Drawing2D;
 
 namespace FenlaVik.Lambda.Renderer
 {
+	/// <summary>Cells of a table by [row, column], and its size</summary>
+	public interface ITableCells
+	{
+		MExpression this[int nRow, int nCol] {get; set;}
+		int RowCount {get;}
+		int ColumnCount {get;}
+	}
+
+	/// <summary>The cells of one row</summary>
+	public interface ITableRows
+	{
+		System.Collections.IEnumerable this[int nRow] {get;}
+	}
+
+	/// <summary>The cells of one column</summary>
+	public interface ITableColumns
+	{
+		System.Collections.IEnumerable this[int nCol] {get;}
+	}
+
 	/// <summary>
 	/// Lays out a rectangular grid of cell expressions; cells are addressed as [row, column] and
 	/// the grid size is fixed when the table is built.
@@ -261,7 +281,7 @@ namespace FenlaVik.Lambda.Renderer
 			{
 				// Lines tables align cells to the left and matrices centre them, each column at
 				// the running left edge.
-				dLeftCell = AlignColumnX(Columns[nCol], dLeftCell, m_type == TableType.Lines ? MNode.AlignX.Left : MNode.AlignX.Center);
+				dLeftCell = AlignColumnX(Columns[nCol], dLeftCell, m_type == TableType.Lines ? MNode.AlignX.Left : MNode.AlignX.Centre);
 				//move to the right ("forward") boundary of the current column
 				dLeftCell += twMarginXCols;
 			}

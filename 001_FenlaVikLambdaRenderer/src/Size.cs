@@ -103,6 +103,16 @@ namespace FenlaVik.Lambda.Renderer
 			return new UnscaledTw(dValue);
 		}
 
+		public static explicit operator UnscaledTw(Twips twValue)
+		{
+			return new UnscaledTw(twValue);
+		}
+
+		public static UnscaledTw operator *(UnscaledTw utwValue, double dFactor)
+		{
+			return new UnscaledTw(utwValue.m_twValue * dFactor);
+		}
+
 		public static UnscaledTw FromPoints(double dPoints)
 		{
 			return new UnscaledTw(dPoints * 20);
