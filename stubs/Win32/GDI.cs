@@ -54,6 +54,8 @@ namespace Win32
 	{
 		public int m_nLeft, m_nTop, m_nWidth, m_nHeight;
 		public double m_dAdvance;
+		/// <summary>From the top of the drawn line down to the baseline</summary>
+		public int m_nBaseline;
 	}
 
 	public class GDI
@@ -71,6 +73,7 @@ namespace Win32
 		private static Hashtable s_hashFonts = new Hashtable();
 		private static Hashtable s_hashInk = new Hashtable();
 		private static StringFormat s_format;
+		private static Graphics s_graphicsMeasure = Graphics.FromImage(new Bitmap(1, 1));
 
 		/// <summary>Windows-1252 characters for the bytes 0x80 to 0x9F; the other bytes are
 		/// Latin-1</summary>
@@ -91,8 +94,8 @@ namespace Win32
 			"\u00B0\u00B1\u2033\u2265\u00D7\u221D\u2202\u2022\u00F7\u2260\u2261\u2248\u2026\u23D0\u23AF\u21B5" +
 			"\u2135\u2111\u211C\u2118\u2297\u2295\u2205\u2229\u222A\u2283\u2287\u2284\u2282\u2286\u2208\u2209" +
 			"\u2220\u2207\u00AE\u00A9\u2122\u220F\u221A\u22C5\u00AC\u2227\u2228\u21D4\u21D0\u21D1\u21D2\u21D3" +
-			"\u25CA\u2329\u00AE\u00A9\u2122\u2211\u239B\u239C\u239D\u23A1\u23A2\u23A3\u23A7\u23A8\u23A9\u23AA" +
-			"\u00F0\u232A\u222B\u2320\u23AE\u2321\u239E\u239F\u23A0\u23A4\u23A5\u23A6\u23AB\u23AC\u23AD\u00FF";
+			"\u25CA\u27E8\u00AE\u00A9\u2122\u2211\u239B\u239C\u239D\u23A1\u23A2\u23A3\u23A7\u23A8\u23A9\u23AA" +
+			"\u00F0\u27E9\u222B\u2320\u23AE\u2321\u239E\u239F\u23A0\u23A4\u23A5\u23A6\u23AB\u23AC\u23AD\u00FF";
 
 		static GDI()
 		{
@@ -444,7 +447,9 @@ namespace Win32
 
 		private static FontFamily Family(FontObject font)
 		{
-			// fontconfig answers every name, with its nearest match (DejaVu here).
+			// fontconfig answers every name, with its nearest match (DejaVu here). The Symbol
+			// face is drawn with the family it matches, by that family's own name, so its
+			// already decoded characters are not mapped a second time.
 			string strKey = "family:" + font.m_strFace;
 			FontFamily family = (FontFamily)s_hashFonts[strKey];
 			if (family == null)
@@ -452,6 +457,8 @@ namespace Win32
 				try
 				{
 					family = new FontFamily(font.m_strFace);
+					if (font.m_fSymbol)
+						family = new FontFamily(family.Name);
 				}
 				catch (ArgumentException)
 				{
@@ -474,12 +481,6 @@ namespace Win32
 			return f;
 		}
 
-		/// <summary>Distance from the top of a drawn string to its baseline, in pixels</summary>
-		private static double Ascent(FontObject font, FontFamily family, int nEm)
-		{
-			return (double)nEm * family.GetCellAscent(font.m_style) / family.GetEmHeight(font.m_style);
-		}
-
 		/// <summary>The Unicode text for character codes of this font: Windows-1252 for a text
 		/// font, the Symbol encoding for the Symbol face (also at 0xF020 to 0xF0FF)</summary>
 		private static string Decode(FontObject font, int nCode)
@@ -500,36 +501,33 @@ namespace Win32
 		private static void DrawText(Graphics g, FontObject font, int nEm, string str, Color col,
 			double dX, double dY)
 		{
-			FontFamily family = Family(font);
+			Paint(g, font, nEm, str, col, dX, dY - Ink(font, nEm, str).m_nBaseline);
+		}
+
+		/// <summary>Draws a string from the top left of its line</summary>
+		private static void Paint(Graphics g, FontObject font, int nEm, string str, Color col,
+			double dX, double dY)
+		{
 			g.TextRenderingHint = font.m_fAntiAlias ? TextRenderingHint.AntiAlias :
 				TextRenderingHint.SingleBitPerPixel;
 			using (SolidBrush brush = new SolidBrush(col))
 			{
-				g.DrawString(str, DrawingFont(font, family, nEm), brush,
-					(float)dX, (float)(dY - Ascent(font, family, nEm)), s_format);
+				g.DrawString(str, DrawingFont(font, Family(font), nEm), brush, (float)dX, (float)dY, s_format);
 			}
 		}
 
-		/// <summary>Measures a glyph by drawing it and finding its ink</summary>
-		private static GlyphInk Ink(FontObject font, int nEm, string str)
+		/// <summary>Draws a string from the top left of its line at (nOrigin, nOrigin) of a new
+		/// bitmap and returns the boxes of its ink (left, top, right, bottom) in the columns up to
+		/// nSplitX and in those right of it; null where there is none</summary>
+		private static int[][] InkBoxes(FontObject font, int nEm, string str, int nOrigin, int nSplitX)
 		{
-			string strKey = font.m_strFace + "|" + (int)font.m_style + "|" + font.m_fAntiAlias + "|" + nEm + "|" + str;
-			GlyphInk ink = (GlyphInk)s_hashInk[strKey];
-			if (ink != null)
-				return ink;
-			ink = new GlyphInk();
-			// Room for a glyph reaching one em left of its origin, two em right and one and a
-			// half em above and below the baseline.
-			int nWidth = 3 * nEm + 8, nHeight = 3 * nEm + 8;
-			int nOriginX = nEm + 4, nOriginY = nHeight / 2;
-			int nLeft = nWidth, nTop = nHeight, nRight = -1, nBottom = -1;
+			int nWidth = 5 * nEm + 8, nHeight = 4 * nEm + 8;
+			int[][] arrBoxes = new int[2][];
 			using (Bitmap bmp = new Bitmap(nWidth, nHeight, PixelFormat.Format32bppArgb))
 			{
 				using (Graphics g = Graphics.FromImage(bmp))
 				{
-					DrawText(g, font, nEm, str, Color.Black, nOriginX, nOriginY);
-					ink.m_dAdvance = g.MeasureString(str, DrawingFont(font, Family(font), nEm),
-						PointF.Empty, s_format).Width;
+					Paint(g, font, nEm, str, Color.Black, nOrigin, nOrigin);
 				}
 				BitmapData data = bmp.LockBits(new Rectangle(0, 0, nWidth, nHeight),
 					ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
@@ -542,20 +540,52 @@ namespace Win32
 					{
 						if ((arrPixels[y * data.Stride / 4 + x] >> 24) == 0)
 							continue;
-						nLeft = Math.Min(nLeft, x); nRight = Math.Max(nRight, x);
-						nTop = Math.Min(nTop, y); nBottom = Math.Max(nBottom, y);
+						int i = x <= nSplitX ? 0 : 1;
+						if (arrBoxes[i] == null)
+							arrBoxes[i] = new int[] {x, y, x, y};
+						arrBoxes[i][0] = Math.Min(arrBoxes[i][0], x);
+						arrBoxes[i][2] = Math.Max(arrBoxes[i][2], x);
+						arrBoxes[i][3] = y;
 					}
 				}
 			}
-			if (nRight < 0)
+			return arrBoxes;
+		}
+
+		/// <summary>Measures a string by drawing it and finding its ink</summary>
+		/// <remarks>Where the text engine puts the baseline depends on the fonts a string is
+		/// drawn with (a glyph the face lacks comes from another font), so it is found for each
+		/// string: the bottom of a period of the face marks the baseline of ".   " + str, and
+		/// str lies as much lower there than alone as that baseline lies below its own.</remarks>
+		private static GlyphInk Ink(FontObject font, int nEm, string str)
+		{
+			string strKey = font.m_strFace + "|" + (int)font.m_style + "|" + font.m_fAntiAlias + "|" + nEm + "|" + str;
+			GlyphInk ink = (GlyphInk)s_hashInk[strKey];
+			if (ink != null)
+				return ink;
+			ink = new GlyphInk();
+			int nOrigin = nEm + 4;
+			int[] arrDot = InkBoxes(font, nEm, ".", nOrigin, -1)[1];
+			int[] arrAlone = InkBoxes(font, nEm, str, nOrigin, -1)[1];
+			// From the top of the line to the baseline of the face's own glyphs
+			ink.m_nBaseline = (arrDot == null ? nEm : arrDot[3] + 1 - nOrigin);
+			if (arrAlone == null)
 			{
 				// No ink (a space): GDI reports a one pixel box at the origin.
-				nLeft = nRight = nOriginX; nTop = nBottom = nOriginY;
+				arrAlone = new int[] {nOrigin, nOrigin + ink.m_nBaseline, nOrigin, nOrigin + ink.m_nBaseline};
 			}
-			ink.m_nLeft = nLeft - nOriginX;
-			ink.m_nTop = nOriginY - nTop;
-			ink.m_nWidth = nRight - nLeft + 1;
-			ink.m_nHeight = nBottom - nTop + 1;
+			else if (arrDot != null)
+			{
+				int[][] arrDotted = InkBoxes(font, nEm, ".   " + str, nOrigin, arrDot[2]);
+				if (arrDotted[0] != null && arrDotted[1] != null)
+					ink.m_nBaseline = arrDotted[0][3] + 1 - nOrigin - (arrDotted[1][1] - arrAlone[1]);
+			}
+			ink.m_nLeft = arrAlone[0] - nOrigin;
+			ink.m_nTop = nOrigin + ink.m_nBaseline - arrAlone[1];
+			ink.m_nWidth = arrAlone[2] - arrAlone[0] + 1;
+			ink.m_nHeight = arrAlone[3] - arrAlone[1] + 1;
+			ink.m_dAdvance = s_graphicsMeasure.MeasureString(str, DrawingFont(font, Family(font), nEm),
+				PointF.Empty, s_format).Width;
 			s_hashInk[strKey] = ink;
 			return ink;
 		}
@@ -579,7 +609,7 @@ namespace Win32
 				FontFamily family = Family(font);
 				int nEm = EmPixels(dc, font, family);
 				// Whole device pixels, given back in logical units.
-				int nAscent = (int)Math.Round(Ascent(font, family, nEm));
+				int nAscent = Ink(font, nEm, ".").m_nBaseline;
 				int nDescent = (int)Math.Round((double)nEm * family.GetCellDescent(font.m_style) /
 					family.GetEmHeight(font.m_style));
 				tm.tmAscent = (int)Math.Round(nAscent / dc.ScaleY);
@@ -685,7 +715,7 @@ namespace Win32
 					str += Decode(font, arrText[i]);
 				double dX = nX * dc.ScaleX, dY = nY * dc.ScaleY;
 				if ((dc.m_nTextAlign & TextAlignModes.TA_BASELINE) != TextAlignModes.TA_BASELINE)
-					dY += Math.Round(Ascent(font, family, nEm));
+					dY += Ink(font, nEm, ".").m_nBaseline;
 				return Draw(hdc, dc, delegate(Graphics g)
 				{
 					DrawText(g, font, nEm, str, FromRGB(dc.m_nTextColor), dX, dY);
