@@ -8,15 +8,6 @@ using FenlaVik.Lambda.Semantics;
 
 namespace FenlaVik.Lambda.GUI
 {
-	// -------- events
-
-	/// <summary>
-	/// $summary$
-	/// 
-	/// $classification$
-	/// </summary>
-	public delegate void EqEventHandler();
-
 	/// <summary>
 	/// $summary$
 	/// 
@@ -197,7 +188,7 @@ namespace FenlaVik.Lambda.GUI
 				ResetDocument();
 				// ResetDocument leaves an empty document, so the whole text is inserted at
 				// position 0 with the default style as one undoable step.
-				m_doc.InsertText(strText, 0, strText.Length, Style.Default);
+				m_doc.InsertText(strText, 0, strText.Length, Style.None);
 				OnEqChanged();
 				} catch (Exception e) {
 					ErrorUtil.HandleUnexpected(e);}
@@ -376,7 +367,9 @@ namespace FenlaVik.Lambda.GUI
 					m_eventsSink = null;
 					// The sink interface is cleared before the COM object is released, so a change
 					// event cannot be sent to a released sink.
-					Marshal.ReleaseComObject(m_objComEventSink);
+					// A sink handed in from managed code is no COM object and has nothing to release.
+					if (Marshal.IsComObject(m_objComEventSink))
+						Marshal.ReleaseComObject(m_objComEventSink);
 					m_objComEventSink = null;
 					}
 				} catch (Exception e) {
