@@ -14,7 +14,7 @@ namespace FenlaVik.Lambda.GUI
         internal const int GW_OWNER = 4;
 
         [DllImport("user32", CharSet = CharSet.Auto)]
-        internal extern static int GetWindow(IntPtr hwnd, int wCmd);
+        internal extern static IntPtr GetWindow(IntPtr hwnd, int wCmd);
 
         /// <summary>
         /// A nonzero fEnable enables the window, and zero disables it.

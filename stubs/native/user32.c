@@ -19,7 +19,7 @@ static int FindDisabled(void *hwnd)
 	return -1;
 }
 
-int GetWindow(void *hwnd, int wCmd)
+void *GetWindow(void *hwnd, int wCmd)
 {
 	return 0;
 }
