@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Xml;
+using FenlaVik.Lambda.GUI;
 using FenlaVik.Lambda.Semantics;
 using Xunit;
 
@@ -59,15 +60,17 @@ namespace FenlaVik.Lambda.Tests
 			Assert.Equal(tree, Dump(Parser.Parse(text)));
 		}
 
+		// The host's path: the editor's text into an EqDocument, which styles it from the tree.
 		[Theory]
 		[InlineData("Fraction(a)(b)(c)", "10-10-10-10-10-10-10-10-00-05-00-00-05-40-40-40-00")]
 		[InlineData("(x)]\"\u00e9\"", "08-05-08-40-10-01-00")]
-		public void ParseTreeStylesTheText(string text, string styles)
+		public void DocumentStylesTheTextFromItsTree(string text, string styles)
 		{
-			var arr = new StyleArray();
-			arr.InsertAt(0, text.Length, Style.None);
-			Parser.Parse(text).ApplyStyle(arr);
-			Assert.Equal(styles, BitConverter.ToString(arr.ToByteArray(0, text.Length)));
+			var doc = new EqDocument();
+			doc.InsertText(text, 0, text.Length, Style.None);
+			doc.Styles.Update();
+			Assert.Equal(styles, BitConverter.ToString(doc.Styles.ToByteArray(0, text.Length)));
+			Assert.Equal(text.Length.ToString(), doc.RootNodeXml.GetAttribute("E"));
 		}
 
 		// What KeywordFromPosition finds: the compound over its keyword, the symbol over a bracket.
@@ -79,7 +82,9 @@ namespace FenlaVik.Lambda.Tests
 		[InlineData("a+(b)", 1, "Plus[1,2)")]
 		public void FindNodeByPositionFindsTheKeyword(string text, int pos, string node)
 		{
-			Assert.Equal(node, Dump(Parser.Parse(text).FindNodeByPosition(pos)));
+			var doc = new EqDocument();
+			doc.InsertText(text, 0, text.Length, Style.None);
+			Assert.Equal(node, Dump(doc.RootNode.FindNodeByPosition(pos)));
 		}
 
 		[Fact]
