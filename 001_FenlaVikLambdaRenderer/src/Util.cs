@@ -17,7 +17,9 @@ namespace FenlaVik.Lambda.Renderer
 
         static public string GetPathInDllFolder(string strFileName)
         {
-            string strPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
+            // The folder the DLL was loaded from; a host that shadow-copies assemblies runs them
+            // from a copy (Location) that has no glyphmap.config beside it.
+            string strPath = new System.Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath;
             return System.IO.Path.Combine(
                 System.IO.Path.GetDirectoryName(strPath), strFileName);
         }
