@@ -448,17 +448,16 @@ namespace Win32
 		private static FontFamily Family(FontObject font)
 		{
 			// fontconfig answers every name, with its nearest match (DejaVu here). The Symbol
-			// face is drawn with the family it matches, by that family's own name, so its
-			// already decoded characters are not mapped a second time.
+			// face's codes are already decoded to Unicode, so they are drawn with a Unicode
+			// font (and the fonts it falls back on), not with a symbol-encoded match for
+			// "Symbol" that would map the characters below 0x100 a second time.
 			string strKey = "family:" + font.m_strFace;
 			FontFamily family = (FontFamily)s_hashFonts[strKey];
 			if (family == null)
 			{
 				try
 				{
-					family = new FontFamily(font.m_strFace);
-					if (font.m_fSymbol)
-						family = new FontFamily(family.Name);
+					family = font.m_fSymbol ? FontFamily.GenericSansSerif : new FontFamily(font.m_strFace);
 				}
 				catch (ArgumentException)
 				{
