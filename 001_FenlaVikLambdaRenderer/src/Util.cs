@@ -17,9 +17,7 @@ namespace FenlaVik.Lambda.Renderer
 
         static public string GetPathInDllFolder(string strFileName)
         {
-            // The folder the DLL was loaded from; a host that shadow-copies assemblies runs them
-            // from a copy (Location) that has no glyphmap.config beside it.
-            string strPath = new System.Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath;
+            string strPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             return System.IO.Path.Combine(
                 System.IO.Path.GetDirectoryName(strPath), strFileName);
         }
