@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using System.Linq;
-using System.Xml;
 using FenlaVik.Lambda.GUI;
+using FenlaVik.Lambda.Renderer;
 using FenlaVik.Lambda.Semantics;
 using Xunit;
 
@@ -87,24 +87,30 @@ namespace FenlaVik.Lambda.Tests
 			Assert.Equal(node, Dump(doc.RootNode.FindNodeByPosition(pos)));
 		}
 
+		// Each name typed alone or with its groups, through EqDocument to a laid-out MTree; a
+		// bracket typed by name has no partner, so it is an error (a brace: LoneCbr).
 		[Fact]
 		public void EveryTypableTypeParsesStylesAndRenders()
 		{
-			var symbols = Enum.GetNames(typeof(SymbolType)).Except(new[] { "Unknown", "Error", "Space", "CR" });
+			GlyphMap.ConfigInDllDir = true;
+			var names = Enum.GetNames(typeof(SymbolType)).Except(new[] { "Unknown", "Error", "Space", "CR" });
+			var brackets = names.Where(n => n.EndsWith("Bracket") || n.EndsWith("Brace") || n.EndsWith("Modulus"));
+			var symbols = names.Except(brackets);
 			var compounds = Enum.GetNames(typeof(CompoundType)).Except(new[] { "Brackets", "LoneCbr", "Array" });
-			var texts = symbols.Concat(compounds.Select(n => n + "(x)"))
+			var texts = names.Concat(compounds.Select(n => n + "(x)"))
 				.Concat(new[] { "(x)", "{", "\"x\"", "1", "Row(x)", "Column(x)", "Matrix((x))", "Lines(x)", "?" });
 			// the parameter count each compound's XML template needs
 			var count = typeof(EqCompound).Assembly.GetType("FenlaVik.Lambda.Semantics.SymbolData").GetMethod("GetNumComponents");
 			foreach (string text in texts)
 			{
-				EqNode node = Parser.Parse(text);
-				var arr = new StyleArray();
-				arr.InsertAt(0, text.Length, Style.None);
-				node.ApplyStyle(arr);
-				new XmlDocument().LoadXml("<mtree>" + node.RenderXml() + "</mtree>");
+				var doc = new EqDocument();
+				doc.InsertText(text, 0, text.Length, Style.None);
+				EqNode node = doc.RootNode;
+				new MTree().LoadXml(doc.RootNodeXml);
 				if (symbols.Contains(text))
 					Assert.Equal(text, ((EqSymbol)node).Type.ToString());
+				else if (brackets.Contains(text))
+					Assert.True(node is EqCompound || ((EqSymbol)node).Type == SymbolType.Error, text);
 				else if (compounds.Contains(text.Replace("(x)", "")))
 				{
 					var compound = (EqCompound)node;

@@ -385,9 +385,6 @@ namespace
 			case Blank:
 				element = Symbol(SymbolCode("Space"), t);
 				break;
-			case Word:
-				element = word ? Symbol(word->symbol, t) : Text(t.b, t.e, t.start, t.end);
-				break;
 			case Digits:
 				element = Add(new EqCompoundSymbol(CompoundCode("Number"), t.start, t.end, 0));
 				static_cast<EqCompoundSymbol*>(element)->params.push_back(Holding(Text(t.b, t.e, t.start, t.end)));
@@ -395,12 +392,20 @@ namespace
 			case Operator:
 				element = Symbol(t.symbol, t);
 				break;
+			case Word:
+				if (!word || word->symbol < SymbolCode("OpenBracket") || word->symbol > SymbolCode("CloseDblModulus"))
+				{
+					element = word ? Symbol(word->symbol, t) : Text(t.b, t.e, t.start, t.end);
+					break;
+				}
+				[[fallthrough]];	// a bracket typed by name, without a partner
 			case Open:
 			case Close:
-				if (t.symbol == SymbolCode("OpenBrace") || t.symbol == SymbolCode("CloseBrace"))
+				if (int symbol = t.kind == Word ? word->symbol : t.symbol;
+					symbol == SymbolCode("OpenBrace") || symbol == SymbolCode("CloseBrace"))
 				{
 					element = Add(new EqCompoundSymbol(CompoundCode("LoneCbr"), t.start, t.end, 0));
-					static_cast<EqCompoundSymbol*>(element)->params.push_back(Holding(Symbol(t.symbol, t)));
+					static_cast<EqCompoundSymbol*>(element)->params.push_back(Holding(Symbol(symbol, t)));
 					break;
 				}
 				[[fallthrough]];	// any other bracket without a partner
