@@ -189,6 +189,8 @@ namespace FenlaVik.Lambda.GUI
 				// ResetDocument leaves an empty document, so the whole text is inserted at
 				// position 0 with the default style as one undoable step.
 				m_doc.InsertText(strText, 0, strText.Length, Style.None);
+				// The editor loaded the empty document, so it is handed the filled one again.
+				if (m_editor != null) m_editor.Document = m_doc;
 				OnEqChanged();
 				} catch (Exception e) {
 					ErrorUtil.HandleUnexpected(e);}
