@@ -24,6 +24,7 @@ namespace FenlaVik.Lambda.Example
 			m_editor.Height = 120;
 			m_display.Dock = DockStyle.Fill;
 			m_display.IsLive = true;
+			m_display.IsAutoScroll = true;
 			Controls.Add(m_display);
 			Controls.Add(m_editor);
 

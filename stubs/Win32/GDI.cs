@@ -177,6 +177,10 @@ namespace Win32
 				draw(dc.m_graphicsSurface);
 				return true;
 			}
+			// libgdiplus gives out its Graphics object as the HDC. A metafile's (backend 1) records
+			// nothing there, and FromHdc would take it for a window and crash: it is refused.
+			if (Marshal.ReadInt32(hdc) == 1)
+				return Fail(ERROR_INVALID_HANDLE);
 			Graphics g;
 			try
 			{
@@ -351,7 +355,7 @@ namespace Win32
 					case DisplayPropertiesNumber.LOGPIXELSY:
 						if (dc.m_fOwn)
 							return c_nScreenDpi;
-						int nDpi = 0;
+						int nDpi = c_nScreenDpi;
 						Draw(hdc, dc, delegate(Graphics g)
 						{
 							nDpi = (int)Math.Round(nIndex == (int)DisplayPropertiesNumber.LOGPIXELSX ? g.DpiX : g.DpiY);
