@@ -357,6 +357,18 @@ namespace Scintilla
 			}
 		}
 
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			if(base.ProcessCmdKey(ref msg, keyData))
+				return true;
+			// Keys not taken by the host paste plain text through Paste: the text box's own paste
+			// prefers rich text and sets the caret after raising TextChanged, which styling moves.
+			if((Keys.Control | Keys.V) != keyData && (Keys.Shift | Keys.Insert) != keyData)
+				return false;
+			Paste();
+			return true;
+		}
+
 		protected override void WndProc(ref Message m)
 		{
 			base.WndProc(ref m);
