@@ -21,7 +21,7 @@ static int FindDisabled(void *hwnd)
 
 void *GetWindow(void *hwnd, int wCmd)
 {
-	return 0;
+	return NULL;
 }
 
 /* Returns nonzero when the window was disabled before the call. */
