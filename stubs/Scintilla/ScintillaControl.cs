@@ -357,6 +357,15 @@ namespace Scintilla
 			}
 		}
 
+		protected override void OnEnabledChanged(EventArgs e)
+		{
+			base.OnEnabledChanged(e);
+			// The text box recolours all its text when it is disabled or enabled again (a modal
+			// dialog over the host does both), so the styles are put back.
+			StartStyling(0, 0);
+			SetStylingEx(m_abStyle.Count, new byte[m_abStyle.Count]);
+		}
+
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
 			if(base.ProcessCmdKey(ref msg, keyData))
