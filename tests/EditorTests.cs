@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using FenlaVik.Lambda.GUI;
+using FenlaVik.Lambda.Semantics;
 using Xunit;
 
 namespace FenlaVik.Lambda.Tests
@@ -114,6 +115,24 @@ namespace FenlaVik.Lambda.Tests
 			Assert.True(m_editor.KeywordFromPosition(m_editor.SelStart, out int nSymbolID, out int nStart, out int nEnd, out string strKeyword));
 			Assert.Equal(("SqRoot", 2, 8), (strKeyword, nStart, nEnd));
 			Assert.NotEqual(0, nSymbolID);
+		}
+
+		// Bold with no selection is held, over the italic of the text before the caret, for the next
+		// typed character; a position and its screen coordinates map onto each other.
+		[Fact]
+		public void CaretStyleAndCoordinatesFollowTheText()
+		{
+			int nSelChanged = 0;
+			m_editor.SelChanged += () => nSelChanged++;
+			Type("ab");
+			Caret(1);
+			m_editor.Bold(true);
+			Assert.Equal(EqTextStyle.Bold | EqTextStyle.Italic, m_editor.CurrentStyle);
+			Type("x");
+			Assert.Equal((Style)0x27, m_editor.Document.Styles[1]);
+			Assert.NotEqual(0, nSelChanged);
+			m_editor.CoordFromPosition(2, out int x, out int y);
+			Assert.Equal(2, m_editor.PositionFromCoord(x + 1, y + 2));
 		}
 	}
 }
