@@ -71,7 +71,7 @@ namespace FenlaVik.Lambda.Example
 			}
 			catch (LaException ex)
 			{
-				MessageBox.Show(ex.Message);
+				MessageBox.Show(ex.Message.Split('\r')[0]);
 			}
 		}
 

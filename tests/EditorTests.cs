@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -69,6 +70,24 @@ namespace FenlaVik.Lambda.Tests
 			Assert.Equal("axy+b", Text);
 			Assert.Equal(5, m_editor.Document.Styles.Count);
 			Assert.Equal(3, m_editor.SelStart);
+		}
+
+		// Text loaded before the form is shown takes its styles once the editor is shown, with no
+		// edit: the keyword Sum takes style 16's colour.
+		[Fact]
+		public void TextLoadedBeforeShowingIsStyledWhenShown()
+		{
+			using (Form form = new Form())
+			using (EquationEditorCtrl editor = new EquationEditorCtrl())
+			{
+				form.Controls.Add(editor);
+				new EquationCoordinator { EditorControl = editor }.LoadFromText("Sum(i)(n)");
+				form.Show();
+				Application.DoEvents();
+				RichTextBox sc = (RichTextBox)editor.Controls[0].Controls[0];
+				sc.Select(1, 1);
+				Assert.Equal(Color.Blue.ToArgb(), sc.SelectionColor.ToArgb());
+			}
 		}
 
 		[Fact]

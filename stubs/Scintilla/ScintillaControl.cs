@@ -42,6 +42,8 @@ namespace Scintilla
 		private bool m_fReporting;
 		private int m_nStylingPos;
 		private int m_nStylingMask;
+		// How far the text has been styled; a change before this point moves it back.
+		private int m_nEndStyled;
 
 		public event ModifiedHandler Modified;
 		public event UpdateUIHandler UpdateUI;
@@ -315,7 +317,7 @@ namespace Scintilla
 			int nStart = m_nStylingPos, nEnd = Math.Min(nStart + nLength, m_abStyle.Count);
 			for(int i = nStart; i < nEnd; i++)
 				m_abStyle[i] = (byte) (m_abStyle[i] & ~m_nStylingMask | abStyles[i - nStart] & m_nStylingMask);
-			m_nStylingPos = nEnd;
+			m_nStylingPos = m_nEndStyled = nEnd;
 
 			// Each run of characters with the same style gets that style's font and colour; the
 			// selection is put back afterwards.
@@ -383,7 +385,24 @@ namespace Scintilla
 			base.WndProc(ref m);
 			// Indicators are drawn over the text once the text box has painted it.
 			if(WM_PAINT == m.Msg)
+			{
+				StyleIfShown(false);
 				DrawIndicators();
+			}
+		}
+
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			StyleIfShown(false);
+		}
+
+		// As Scintilla does before it shows text, asks the container lexer for styles when the text
+		// changed or is not styled to its end; text that is not shown is styled once it is.
+		private void StyleIfShown(bool fChanged)
+		{
+			if(Visible && 0 == Lexer && null != StyleNeeded && (fChanged || m_nEndStyled < m_strText.Length))
+				StyleNeeded(this, m_strText.Length);
 		}
 
 		private Font StyleFont(int nStyle)
@@ -450,8 +469,7 @@ namespace Scintilla
 					Report(Enums.ModifyFlags.InsertText, nPos, strNew.Substring(nPos, nLength - nShrink), strNew);
 				if(!IsUndoCollection)
 					ClearUndo();
-				if(0 == Lexer && null != StyleNeeded)
-					StyleNeeded(this, strNew.Length);
+				StyleIfShown(true);
 			}
 			if(fChanged || SelectionStart != m_nSelStart || SelectionEnd != m_nSelEnd)
 			{
@@ -474,6 +492,7 @@ namespace Scintilla
 		private void Report(Enums.ModifyFlags flag, int nPos, string str, string strTextAfter)
 		{
 			// Style bytes move with their characters; inserted characters start with style 0.
+			m_nEndStyled = Math.Min(m_nEndStyled, nPos);
 			if(Enums.ModifyFlags.InsertText == flag)
 				m_abStyle.InsertRange(nPos, new byte[str.Length]);
 			else
