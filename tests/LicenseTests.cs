@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -116,6 +118,30 @@ namespace FenlaVik.Lambda.Tests
 				Assert.InRange(NextNag(), now.AddDays(3).AddSeconds(-1), DateTime.Now.AddDays(3));
 			else
 				Assert.Equal(nagBefore, NextNag());
+		}
+
+		// The nag's licence button starts the licence manager beside the GUI assembly (under Mono a
+		// process of mono whose command line names it); the nag stays open and OK still snoozes.
+		[Fact]
+		public void NagLicenceButtonStartsTheLicenceManager()
+		{
+			SetTrial(-5, 0, -0.1);
+			DialogResult drAfterClick = DialogResult.Abort;
+			CloseWhenShown("NagForm", DialogResult.OK, f => {
+				f.Controls.OfType<Button>().Single(b => b.Name == "m_btnLicense").PerformClick();
+				drAfterClick = f.DialogResult;
+			});
+			Assert.True(new LicenseHelper().DoStartupCheck());
+			Assert.Equal(DialogResult.None, drAfterClick);
+			Process[] arrStarted = { };
+			for (int i = 0; i < 100 && arrStarted.Length == 0; i++, System.Threading.Thread.Sleep(100))
+				arrStarted = Process.GetProcesses().Where(p => {
+					try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains("LaLicManager.exe"); }
+					catch (IOException) { return false; }
+				}).ToArray();
+			foreach (Process p in arrStarted)
+				p.Kill();
+			Assert.NotEmpty(arrStarted);
 		}
 
 		[Fact]

@@ -5,7 +5,8 @@ namespace FenlaVik.Lambda.GUI
 {
 	/// <summary>
 	/// Reminds the user of the evaluation. While days remain, OK snoozes the reminder by the
-	/// chosen time; once the period is over only Close is offered.
+	/// chosen time; once the period is over only Close is offered. In both states the user can
+	/// start the licence manager.
 	/// </summary>
 	internal class NagForm : ModalDialogBox
 	{
@@ -25,6 +26,7 @@ namespace FenlaVik.Lambda.GUI
 		private System.Windows.Forms.ComboBox m_cmbSnooze;
 		private System.Windows.Forms.Button m_btnOK;
 		private System.Windows.Forms.Button m_btnClose;
+		private System.Windows.Forms.Button m_btnLicense;
 
 		public NagForm(LicenseInfo li)
 		{
@@ -54,6 +56,19 @@ namespace FenlaVik.Lambda.GUI
 			get { return s_arrSnooze[m_cmbSnooze.SelectedIndex]; }
 		}
 
+		// The licence manager runs on its own; the reminder stays open.
+		private void OnLicense(object sender, EventArgs e)
+		{
+			try
+			{
+				LicenseHelper.RunLicenseManager();
+			}
+			catch (Exception exp)
+			{
+				ErrorUtil.ReportBug(exp);
+			}
+		}
+
 		private void InitializeComponent()
 		{
 			this.m_lblDay = new System.Windows.Forms.Label();
@@ -61,6 +76,7 @@ namespace FenlaVik.Lambda.GUI
 			this.m_cmbSnooze = new System.Windows.Forms.ComboBox();
 			this.m_btnOK = new System.Windows.Forms.Button();
 			this.m_btnClose = new System.Windows.Forms.Button();
+			this.m_btnLicense = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// m_lblDay
@@ -102,6 +118,15 @@ namespace FenlaVik.Lambda.GUI
 			this.m_btnClose.TabIndex = 2;
 			this.m_btnClose.Text = Resources.GetString("strClose");
 			// 
+			// m_btnLicense
+			// 
+			this.m_btnLicense.Location = new System.Drawing.Point(8, 80);
+			this.m_btnLicense.Name = "m_btnLicense";
+			this.m_btnLicense.Size = new System.Drawing.Size(100, 23);
+			this.m_btnLicense.TabIndex = 3;
+			this.m_btnLicense.Text = Resources.GetString("strNag_License");
+			this.m_btnLicense.Click += new System.EventHandler(this.OnLicense);
+			// 
 			// NagForm
 			// 
 			this.AcceptButton = this.m_btnOK;
@@ -112,6 +137,7 @@ namespace FenlaVik.Lambda.GUI
 			this.Controls.Add(this.m_cmbSnooze);
 			this.Controls.Add(this.m_btnOK);
 			this.Controls.Add(this.m_btnClose);
+			this.Controls.Add(this.m_btnLicense);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
