@@ -89,6 +89,37 @@ namespace FenlaVik.Lambda.Tests
 			Assert.Equal(2, m_editor.SelStart);
 		}
 
+		Bitmap PaintDisplay()
+		{
+			Control panel = m_display.Controls[0];
+			var bmp = new Bitmap(panel.Width, panel.Height);
+			using (Graphics g = Graphics.FromImage(bmp))
+				typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel,
+					new object[] { new PaintEventArgs(g, new Rectangle(Point.Empty, bmp.Size)) });
+			return bmp;
+		}
+
+		// Without scroll bars the display scales the equation to its size: a new equation is
+		// scaled for its own size, as after a resize.
+		[Fact]
+		public void DisplayScalesEachNewEquationToItsSize()
+		{
+			m_display.IsAutoScroll = false;
+			m_display.Size = new Size(200, 60);
+			m_coordinator.LoadFromText("x");
+			PaintDisplay().Dispose();
+			m_coordinator.LoadFromText("x+y+z");
+			using (Bitmap bmpLoaded = PaintDisplay())
+			{
+				m_display.Size = new Size(201, 60);
+				m_display.Size = new Size(200, 60);
+				using (Bitmap bmpResized = PaintDisplay())
+					for (int y = 0; y < bmpLoaded.Height; y++)
+						for (int x = 0; x < bmpLoaded.Width; x++)
+							Assert.Equal(bmpResized.GetPixel(x, y), bmpLoaded.GetPixel(x, y));
+			}
+		}
+
 		[Fact]
 		public void RendererDrawsIntoTheHostsDC()
 		{
@@ -115,6 +146,8 @@ namespace FenlaVik.Lambda.Tests
 			copy.Deserialize(m_renderer.Serialize());
 			Assert.Equal(m_renderer.RootNodeXml.OuterXml, copy.RootNodeXml.OuterXml);
 			Assert.Equal(m_renderer.Width, copy.Width);
+			copy.Deserialize(new EquationRenderer().Serialize());
+			Assert.Null(copy.RootNodeXml);
 			Assert.Throws<LaWrongVersionException>(() => copy.Deserialize(new byte[] { 2, 0, 0 }));
 			Assert.Throws<LaCorruptDataException>(() => copy.Deserialize(new byte[] { 1, 0, 9 }));
 		}

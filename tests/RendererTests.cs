@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using System.Text.RegularExpressions;
 using System.Xml;
 using FenlaVik.Lambda.Renderer;
@@ -116,5 +119,81 @@ public class RendererTests
 		double dPlus = list[1].BlackBox.Top + list[1].BlackBox.Height / 2;
 		double dBar = list[2].Cell.Top + nodeBar.BlackBox.Top + nodeBar.BlackBox.Height / 2;
 		Assert.InRange<double>(dBar - dPlus, -Twips.Pixel, Twips.Pixel);
+	}
+
+	// A load that fails (here: no glyphmap.config beside mono) leaves no empty tables behind: the
+	// next lookup reports the config error again, and loads once the file is found.
+	[Fact]
+	public void AFailedGlyphMapLoadIsTriedAgain()
+	{
+		foreach (string strField in new[] { "m_hashSymbs", "m_hashStrechySymbs" })
+			typeof(GlyphMap).GetField(strField, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		GlyphMap.ConfigInDllDir = false;
+		try
+		{
+			for (int i = 0; i < 2; i++)
+				Assert.IsType<GlyphMapException>(Assert.Throws<LoadXmlException>(() => Layout("<symb>Alpha</symb>")).InnerException);
+		}
+		finally
+		{
+			GlyphMap.ConfigInDllDir = true;
+		}
+		Layout("<symb>Alpha</symb>");
+	}
+
+	[Fact]
+	public void LoadXmlReadsTheFontSizeInAnyCulture()
+	{
+		double dWidth = Layout("<c>x</c>").Size.Width;
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			XmlDocument xdoc = new XmlDocument();
+			xdoc.LoadXml("<mtree fontSize='24.0'><c>x</c></mtree>");
+			MTree tree = new MTree();
+			tree.LoadXml(xdoc.DocumentElement);
+			tree.CalcLayout();
+			Assert.Equal(2 * dWidth, tree.Size.Width, 0);
+		}
+		finally
+		{
+			Thread.CurrentThread.CurrentCulture = culture;
+		}
+	}
+
+	// Fence names are the glyph map's stretchy names; an unknown one fails the load.
+	[Theory]
+	[InlineData("head")]
+	[InlineData("tail")]
+	[InlineData("over")]
+	public void AnUnknownOneCharacterFenceIsRefused(string strAttribute)
+	{
+		Assert.Throws<LoadXmlException>(() => Layout("<fenced " + strAttribute + "='('><c>x</c></fenced>"));
+	}
+
+	[Fact]
+	public void AnEmptySequenceHasAnEmptyCell()
+	{
+		MTree tree = new MTree();
+		tree.Root = new MSequence(tree);
+		tree.CalcLayout();
+		Assert.Equal(0.0, (double)tree.Root.Cell.Height);
+		Assert.Equal(0.0, (double)tree.Root.Descent);
+	}
+
+	// The pieces of a brace with a middle piece fill the length asked for, whatever the number
+	// of fillers.
+	[Fact]
+	public void AStretchedBraceFillsItsLength()
+	{
+		MTree tree = new MTree();
+		for (int nLength = 1000; nLength < 4000; nLength += 50)
+		{
+			MStretchySymbol symb = new MStretchySymbol(tree, "OpenBrace");
+			symb.Length = (Twips)nLength;
+			symb.CalcLayout(new LayoutContext(1.0));
+			Assert.InRange((double)symb.Cell.Height, nLength - 1.0, nLength + 1.0);
+		}
 	}
 }

@@ -114,7 +114,7 @@ namespace FenlaVik.Lambda.Renderer
 		public override bool Equals(object obj)
 		{
 			FontInfoTw fib = obj as FontInfoTw;
-			if (base.Equals(obj) == false)
+			if (fib == null || base.Equals(obj) == false)
 				return false;
 			if (fib.m_twSize != m_twSize)
 				return false;

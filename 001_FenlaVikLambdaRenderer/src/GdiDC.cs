@@ -34,6 +34,9 @@ namespace FenlaVik.Lambda.Renderer
 		Graphics m_graphics = null;
 		Hashtable m_hashBrushCache = new Hashtable();
 		Hashtable m_hashPenCache = new Hashtable();
+		// The brush and pen that the DC held before this class first selected its own
+		IntPtr? m_hbrushOld = null;
+		IntPtr? m_hpenOld = null;
 		GdiFont m_fontCur = null;
 		#endregion
 
@@ -72,6 +75,8 @@ namespace FenlaVik.Lambda.Renderer
 		/// </summary>
 		~GdiDC()
 		{
+			// The Graphics may have been finalized already, so its HDC is not released here.
+			m_graphics = null;
 			Dispose();
 		}
 
@@ -82,7 +87,13 @@ namespace FenlaVik.Lambda.Renderer
 		public void Dispose()
 		{
 			// Brushes and pens are cached per DC, so they are deleted here and never shared with
-			// another wrapper.
+			// another wrapper. The DC's own brush and pen are selected back first, as GDI deletes
+			// no object that is still selected.
+			if (m_hbrushOld != null)
+				GDI.SelectObject(m_hdc, m_hbrushOld.Value);
+			if (m_hpenOld != null)
+				GDI.SelectObject(m_hdc, m_hpenOld.Value);
+			m_hbrushOld = m_hpenOld = null;
 			foreach (IntPtr hbrush in m_hashBrushCache.Values)
 			{
 				GDI.DeleteObject(hbrush);
@@ -394,7 +405,7 @@ namespace FenlaVik.Lambda.Renderer
 				// Stock objects are neither created nor cached here, so nothing in this branch
 				// needs deleting.
 				hBrush = GDI.GetStockObject(StockObject.NULL_BRUSH);
-				GDI.SelectObject(this, hBrush);
+				KeepOld(ref m_hbrushOld, GDI.SelectObject(this, hBrush));
 				return;
 			}
 			// Brushes are keyed by Color, so a repeated colour reuses one handle for the life of
@@ -410,7 +421,7 @@ namespace FenlaVik.Lambda.Renderer
 					throw new GdiException("CreateSolidBrush");
 				m_hashBrushCache[colBrush] = hBrush;
 			}
-			GDI.SelectObject(this, hBrush);
+			KeepOld(ref m_hbrushOld, GDI.SelectObject(this, hBrush));
 		}
 
 		// SelectPen
@@ -436,7 +447,14 @@ namespace FenlaVik.Lambda.Renderer
 					throw new GdiException("CreatePenIndirect");
 				m_hashPenCache[logpen] = hPen;
 			}
-			GDI.SelectObject(this, hPen);
+			KeepOld(ref m_hpenOld, GDI.SelectObject(this, hPen));
+		}
+
+		// Remembers the object that the first selection replaced
+		private static void KeepOld(ref IntPtr? hOld, IntPtr hReplaced)
+		{
+			if (hOld == null)
+				hOld = hReplaced;
 		}
 		#endregion
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using System.Xml;
 
 namespace FenlaVik.Lambda.Renderer
@@ -188,7 +189,7 @@ namespace FenlaVik.Lambda.Renderer
 		#region Glyph retrieval
 		internal static SymbInfo GetSymbInfo(string strSymbol)
 		{
-			// Every lookup calls LoadMap, which returns immediately after the first load.
+			// Every lookup calls LoadMap, which returns immediately after the first successful load.
 			LoadMap();
 			// Symbol names are case-sensitive keys.
 			if (m_hashSymbs.Contains(strSymbol) == false)
@@ -206,6 +207,7 @@ namespace FenlaVik.Lambda.Renderer
 		#endregion
 
 		#region Loading XML
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		private static void LoadMap()
 		{
 			try
@@ -242,11 +244,14 @@ namespace FenlaVik.Lambda.Renderer
 			catch (GlyphMapException ex)
 			{
 				// A GlyphMapException passes through as is. Anything else, such as a missing
-				// attribute or a parse error, is wrapped in one.
+				// attribute or a parse error, is wrapped in one. Either way the tables are dropped,
+				// so the next lookup loads again.
+				m_hashSymbs = m_hashStrechySymbs = null;
 				throw (ex);
 			}
 			catch (Exception ex)
 			{
+				m_hashSymbs = m_hashStrechySymbs = null;
 				throw new GlyphMapException(ex);
 			}
 		}
@@ -273,9 +278,9 @@ namespace FenlaVik.Lambda.Renderer
 			style |= (fItalic ? GdiFont.Style.Italic : GdiFont.Style.Regular);
 			fontinfo.Style = style;
 			// Font size
-			dSizePt= double.Parse(((XmlNode)xnodeFont.Attributes["SizePt"]).InnerText);
-			// SizePt is parsed with the current culture, so its decimal separator follows the
-			// user's locale.
+			dSizePt= double.Parse(((XmlNode)xnodeFont.Attributes["SizePt"]).InnerText, CultureInfo.InvariantCulture);
+			// SizePt is parsed with the invariant culture, so its decimal separator is a period
+			// whatever the user's locale.
 			fontinfo.Size = UnscaledTw.FromPoints(dSizePt);
 			// Anti-aliasing
 			if (xnodeFont.Attributes["AntiAlias"] != null)
@@ -381,9 +386,10 @@ namespace FenlaVik.Lambda.Renderer
         }
 		private static double GetAttribTwips(XmlNode xnode, string strAttribute)
 		{
-			// The attribute is a pixel count, parsed with the current culture and converted
+			// The attribute is a pixel count, parsed with the invariant culture and converted
 			// through Twips.Pixel.
-			double dTwips = Twips.Pixel * double.Parse(((XmlNode)xnode.Attributes[strAttribute]).InnerText);
+			double dTwips = Twips.Pixel * double.Parse(((XmlNode)xnode.Attributes[strAttribute]).InnerText,
+				CultureInfo.InvariantCulture);
 			return dTwips;
 		}
 		#endregion

@@ -39,7 +39,8 @@ namespace FenlaVik.Lambda.Renderer
 		public MFractionStyle Style
 		{
 			get { return m_style;}
-			set { m_style = value;}
+			set { m_style = value;
+				m_fLayoutOk = false;}
 		}
 
 		public override void CalcLayout(LayoutContext lcontext)

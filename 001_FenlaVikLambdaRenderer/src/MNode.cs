@@ -103,8 +103,9 @@ namespace FenlaVik.Lambda.Renderer
 			foreach (MNode node in column)
 			{
 				pt = node.Position;
-				// Adding the black box left offset puts the black box flush with twLeft while the
-				// position stays the cell's top-left.
+				// Every caller lays its column out in black box mode, where the position is the
+				// black box's top-left, so adding the black box left offset puts the cell flush
+				// with twLeft.
 				pt.X = twLeft + node.Metrics.BlackBox.Left; // align flush left
 				if (align == AlignX.Centre)
 					pt.X +=	(twColumnWidth - node.Cell.Width) / 2; // align centered

@@ -29,8 +29,8 @@ namespace FenlaVik.Lambda.Renderer
             // Set our position, default is top left
             Position = new PointTw(0, 0);
 
-            // MinValue sentinels. With no elements they remain as they are and flow into the cell
-            // height, and KernTypeLeft/Right would index an empty collection.
+            // MinValue sentinels. With no elements they are set to zero below, so an empty
+            // sequence has an empty cell.
             Twips twMaxAscent  = (Twips) Double.MinValue;
             Twips twMaxDescent = (Twips) Double.MinValue;
 
@@ -50,6 +50,8 @@ namespace FenlaVik.Lambda.Renderer
                 if (e.Descent > twMaxDescent)
                     twMaxDescent = e.Descent;
             }
+            if (m_Elements.Count == 0)
+                twMaxAscent = twMaxDescent = (Twips)0;
 
 
             // Position them in a row
@@ -93,7 +95,7 @@ namespace FenlaVik.Lambda.Renderer
         {
             get
             {
-                return m_Elements[0].KernTypeLeft;
+                return m_Elements.Count == 0 ? KernType.Normal : m_Elements[0].KernTypeLeft;
             }
         }
 
@@ -101,7 +103,7 @@ namespace FenlaVik.Lambda.Renderer
         {
             get
             {
-                return m_Elements[m_Elements.Count - 1].KernTypeRight;
+                return m_Elements.Count == 0 ? KernType.Normal : m_Elements[m_Elements.Count - 1].KernTypeRight;
             }
         }
 

@@ -215,9 +215,6 @@ namespace FenlaVik.Lambda.Renderer
             iFillerCount = (int)Math.Max(0, Math.Ceiling(
                 (twMinLength - twGlyphLength) / twFillerLength));
 
-            // Calculate amount of actual overlap and refine length estimate
-            twGlyphLength += iFillerCount * twFillerLength;
-
             if (m_glyphMiddle == null)
             {
                 // Total parts includes start, end and all filler
@@ -230,6 +227,9 @@ namespace FenlaVik.Lambda.Renderer
                 iFillerCount += iFillerCount%2 == 0 ? 0 : 1;
                 iPartCount = iFillerCount + 3;
             }
+
+            // Calculate amount of actual overlap and refine length estimate
+            twGlyphLength += iFillerCount * twFillerLength;
 
             // Create array to hold all subordinate glyph pieces
             m_arrSubGlyphs = new MGlyph[iPartCount];

@@ -110,10 +110,10 @@ namespace FenlaVik.Lambda.Renderer
 					m_strFontName = c_strDefFontName;
 				attr = xelEq.Attributes["fontSize"];
 				double dFontSize;
-				// double.Parse follows the current culture, so the decimal separator in the XML
-				// must match it.
+				// The size is parsed with the invariant culture, so the decimal separator in the XML
+				// is a period whatever the user's locale.
 				if (attr != null)
-					dFontSize = double.Parse(attr.Value);
+					dFontSize = double.Parse(attr.Value, System.Globalization.CultureInfo.InvariantCulture);
 				else
 					dFontSize = c_dDefFontSize;
 
@@ -371,13 +371,13 @@ namespace FenlaVik.Lambda.Renderer
 		MFenced ProcessFenced(XmlElement xelFenced)
 		{
 			MFenced mfncd = new MFenced(this);
-			// A fence is set only when the attribute has more than one character; shorter values
-			// leave that fence unset.
-			if (xelFenced.Attributes["head"] != null && xelFenced.Attributes["head"].InnerText.Length > 1)
+			// A fence is set only when the attribute is not empty; an empty value leaves that
+			// fence unset.
+			if (xelFenced.Attributes["head"] != null && xelFenced.Attributes["head"].InnerText.Length > 0)
 				mfncd.HeadFence = new MStretchySymbol(this, xelFenced.Attributes["head"].InnerText);
-			if (xelFenced.Attributes["tail"] != null && xelFenced.Attributes["tail"].InnerText.Length > 1)
+			if (xelFenced.Attributes["tail"] != null && xelFenced.Attributes["tail"].InnerText.Length > 0)
 				mfncd.TailFence = new MStretchySymbol(this, xelFenced.Attributes["tail"].InnerText);
-			if (xelFenced.Attributes["over"] != null && xelFenced.Attributes["over"].InnerText.Length > 1)
+			if (xelFenced.Attributes["over"] != null && xelFenced.Attributes["over"].InnerText.Length > 0)
 				mfncd.OverlayFence = new MStretchySymbol(this, xelFenced.Attributes["over"].InnerText);
 
 			mfncd.FencedExp = ProcessSequence(xelFenced);

@@ -110,9 +110,8 @@ namespace FenlaVik.Lambda.GUI
 				bw.Flush();
 				bw.Close();
 
-				// GetBuffer returns the whole internal buffer, which can be longer than the bytes
-				// written, so the array may end with unused zero bytes after the document data.
-				var arr = (byte[])ms.GetBuffer(); //avoids the extra copy in ToArray()
+				// ToArray returns only the bytes written, so the array ends with the document data.
+				var arr = ms.ToArray();
 				return arr;
 				}
 			catch (Exception e) {
@@ -215,6 +214,7 @@ namespace FenlaVik.Lambda.GUI
 				throw new LaCorruptDataException(e);
 				}
 			catch (Exception e) {
+				this.ResetDocument();
 				ErrorUtil.HandleUnexpected(e);
 				}	
 			}

@@ -212,9 +212,8 @@ namespace FenlaVik.Lambda.GUI
 			{
 				try
 				{
-					// Every set turns rendering on, whatever value is passed; painting stays a
-					// blank fill until then.
-					m_fLive = true;				// control turned on 
+					// Painting stays a blank fill while rendering is off.
+					m_fLive = value;				// control turned on or off
 					m_panOutput.Invalidate();
 				}
 				catch(Exception ex)				
@@ -517,6 +516,7 @@ namespace FenlaVik.Lambda.GUI
 		private void PrepareOutputPane()
 		{
 			m_panOutput.Location = new Point(0,0);				// origin of eq doesn't move
+			m_ScalingInfoCache = null;							// the equation or its size changed
 			
 			// AutoScroll reads the base property, so this follows whatever mode was last set.
 			if (IsAutoScroll)
@@ -543,8 +543,7 @@ namespace FenlaVik.Lambda.GUI
 		private void ScaleDC(GdiDC dc)
 		{
 			// The scaling decision is made once and cached; it is rebuilt only after the cache is
-			// cleared by a size change or an AutoScroll switch. Changing Zoom or RootNodeXml does
-			// not clear it.
+			// cleared by a size change, an AutoScroll switch, a Zoom change or a new RootNodeXml.
 			if (!IsAutoScroll && m_ScalingInfoCache == null)
 			{
 				// In non auto scroll mode, we need to determine whether or not

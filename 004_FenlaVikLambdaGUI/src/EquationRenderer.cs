@@ -53,9 +53,8 @@ namespace FenlaVik.Lambda.GUI
         writer.Flush();
         writer.Close();
 
-        // GetBuffer returns the whole internal buffer, which can be longer than the bytes written,
-        // so readers must rely on the length prefix rather than the array size.
-        arrData = stream.GetBuffer();
+        // ToArray returns only the bytes written.
+        arrData = stream.ToArray();
         
         return arrData;
       }
@@ -85,13 +84,13 @@ namespace FenlaVik.Lambda.GUI
         
         reader.Close();
         
-        // For an empty string only the tree is reset; m_xelRoot keeps whatever value it had
-        // before.
+        // For an empty string the tree and the XML are both reset.
         if(sz.Length == 0)
         {
           // Zero length tag is an empty equation tag, keep the default empty mtree.
           
           m_treeEq = new MTree();
+          m_xelRoot = null;
           return;
         }
 
@@ -130,11 +129,10 @@ namespace FenlaVik.Lambda.GUI
       {
         ErrorUtil.Assert(hDC != IntPtr.Zero);
         
-        GdiDC dc = new GdiDC(hDC);
         // The margins are applied here to place the tree, matching the extra space added to Width,
         // Height and Descent.
-        m_treeEq.Render(c_twMarginX, c_twMarginY, dc);
-        dc.Dispose();
+        using (GdiDC dc = new GdiDC(hDC))
+          m_treeEq.Render(c_twMarginX, c_twMarginY, dc);
       }
       catch(FontException exp)
       {
