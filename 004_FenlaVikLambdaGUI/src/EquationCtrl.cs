@@ -346,11 +346,8 @@ namespace FenlaVik.Lambda.GUI
 		{
 			try
 			{
-				// invalidate cached scaling info
-				m_ScalingInfoCache = null;
-
-				// The pane is resized after the cache is cleared, so the next paint rebuilds the
-				// scaling against the new size.
+				// PrepareOutputPane clears the cached scaling info and resizes the pane, so the
+				// next paint rebuilds the scaling against the new size.
 				PrepareOutputPane();
 			}
 			catch(Exception ex)				
